@@ -136,9 +136,10 @@ namespace EvmeDex
 				for (int i=0;i<strChar.Length;i++)
 				{
 					iIndex=strPhone.IndexOf(strChar[i]);
-					if (iIndex>-1)
+					while (iIndex>-1)
 					{
 						strPhone=strPhone.Remove(iIndex,1);
+						iIndex=strPhone.IndexOf(strChar[i]);
 					}
 				}
 

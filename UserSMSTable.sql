@@ -1,0 +1,1 @@
+CREATE TABLE UserSMSTable (usSenderPhone TEXT, usSMSText TEXT, usComputerName TEXT, usTimeStamp TEXT);
