@@ -57,11 +57,11 @@ namespace EvmeDex
 				//Get remote client address.
 				IPAddress ip =  IPAddress.Parse(Request.ServerVariables["REMOTE_ADDR"]);
 				//From ip address get host name
-				IPHostEntry i_he  = Dns.GetHostByAddress(ip);
+				IPHostEntry hostEntry  = Dns.GetHostByAddress(ip);
 
-				IPAddress[] hostAddresses = i_he.AddressList;
+				IPAddress[] hostAddresses = hostEntry.AddressList;
 
-				strComputerName = i_he.HostName;
+				strComputerName = hostEntry.HostName;
 				if(hostAddresses.Length >0)
 					strComputerName = strComputerName + ('[' + hostAddresses[0].ToString() + ']');
 
