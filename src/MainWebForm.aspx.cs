@@ -122,8 +122,6 @@ namespace EvmeDex
 		private void Button_Send_Click(object sender, EventArgs e)
 		{			
 			//Insert phonenumber and SMSText into Access DB
-			string strSender=TextBox_PhoneNumber.Text.Trim();
-			string strSMSText=TextBox_SMSText.Text.Trim();
 
 			//Check input for correct format
 			if ((RegularExpressionValidator1.IsValid==true)&&(TextBox_SMSText.Text.Length!=0))
@@ -145,14 +143,13 @@ namespace EvmeDex
 
 				// Format date and time
 				string strDateTime;
-				DateTime dtSysDate=DateTime.Now;
 				// DateTime.ToString() uses the server's current culture, so the stored text format
 				// changes with that setting.
-				strDateTime=dtSysDate.ToString();
+				strDateTime=DateTime.Now.ToString();
 
 				// Set Connection-String and insert data
 				XmlTextReader r=null;
-				string strValue,strResult,strtemp;
+				string strValue,strResult;
 				strResult="Provider=Microsoft.Jet.OLEDB.4.0; Data Source=";
 				strValue="";
 
@@ -185,10 +182,9 @@ namespace EvmeDex
 						r.Close();
 				}
 
-				strtemp="\r\n";
 				// Only carriage returns and line feeds are trimmed from the ends of the path;
 				// spaces are kept.
-				strResult=strResult+strValue.Trim(strtemp.ToCharArray());
+				strResult=strResult+strValue.Trim('\r','\n');
 			
 				oleDbConnection1.ConnectionString = strResult;
 				oleDbCommand1.CommandText="INSERT INTO UserSMSTable " + 
